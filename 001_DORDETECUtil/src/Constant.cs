@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.NetworkInformation;
 using Microsoft.Win32;
-using SJ.Info;
+using DORDETEC.Info;
 namespace DORDETEC.Util
 {
     /// <summary>
