@@ -34,14 +34,7 @@ namespace DORDETEC.Cmd
 
             if (si != null)
             {
-                if (Fastboot)
-                {
-                    si.FileName = Constant.AppDir + @"fastboot.exe";
-                }
-                else
-                {
-                    si.FileName = AdbServerPath();
-                }
+                si.FileName = AdbServerPath();
             }
 
             if (shellConsole == null)
@@ -57,7 +50,8 @@ namespace DORDETEC.Cmd
             if (Fastboot && fastbootConsole == null)
             {
                 fastbootConsole = new Process();
-                fastbootConsole.StartInfo = si;
+                // fastboot.exe gets a start info of its own, so the adb consoles keep adb.exe.
+                fastbootConsole.StartInfo = new ProcessStartInfo(Constant.AppDir + @"fastboot.exe") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardInput = true, RedirectStandardError = true, StandardOutputEncoding = Encoding.UTF8, CreateNoWindow = true };
             }
         }
 
