@@ -1,8 +1,5 @@
-using System;
-using System.Diagnostics;
 using System.IO;
 using System.Text;
-using System.Text.RegularExpressions;
 using DORDETEC.Cmd;
 using DORDETEC.Info;
 using Xunit;
@@ -47,9 +44,7 @@ namespace DORDETEC.Tests
         public void DfGivesTheSizesOfThePhonesCard()
         {
             Phone.Reset();
-            Process df = Process.Start(new ProcessStartInfo("df", "-kP \"" + Phone.File("/mnt/sdcard") + "\"") { UseShellExecute = false, RedirectStandardOutput = true });
-            string[] columns = Regex.Split(df.StandardOutput.ReadToEnd().Split('\n')[1], @"\s+");
-            int total = int.Parse(columns[1]);
+            int total = Phone.CardTotal();
 
             DfInfo info = Dos.Df("/mnt/sdcard", "d");
             Assert.Equal(total, info.Total);
