@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using DORDETEC.Util;
 using Microsoft.Win32;
@@ -23,16 +24,17 @@ namespace DORDETEC.Tests
         }
 
         [Fact]
-        public void InstalledAppsAreFoundByTheirPath()
+        public void InstalledAppsAreFoundByTheirFolder()
         {
-            string exe = Path.GetTempFileName();
+            string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
             try
             {
-                Install("jelly", exe);
-                Install("iRoot", exe);
+                Install("jelly", dir);
+                Install("iRoot", dir);
                 bool jelly, root;
-                Assert.Equal(exe, new CheckInstallApp().JellyAppDir(out jelly));
-                Assert.Equal(exe, new CheckInstallApp().RootAppDir(out root));
+                Assert.Equal(dir, new CheckInstallApp().JellyAppDir(out jelly));
+                Assert.Equal(dir, new CheckInstallApp().RootAppDir(out root));
                 Assert.True(jelly);
                 Assert.True(root);
             }
@@ -40,7 +42,7 @@ namespace DORDETEC.Tests
             {
                 Uninstall("jelly");
                 Uninstall("iRoot");
-                File.Delete(exe);
+                Directory.Delete(dir);
             }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -52,6 +53,42 @@ namespace DORDETEC.Tests
             Assert.Equal("", Tools.FormatSrOutput(null, "id"));
         }
 
+        /// <summary>
+        /// A reader that is held up once after its first piece, as a busy PC holds up the reading
+        /// thread: the command writes its last piece and exits in the meantime.
+        /// </summary>
+        class HeldUpReader : StreamReader
+        {
+            bool held;
+
+            public HeldUpReader(Stream stream) : base(stream) { }
+
+            public override int Read(char[] buffer, int index, int count)
+            {
+                int r = base.Read(buffer, index, count);
+                if (!held)
+                {
+                    held = true;
+                    Thread.Sleep(600);
+                }
+                return r;
+            }
+        }
+
+        static Process Sh(string script)
+        {
+            return Process.Start(new ProcessStartInfo("sh", "-c \"" + script + "\"") { UseShellExecute = false, RedirectStandardOutput = true });
+        }
+
+        [Fact]
+        public void ShellOutputReadsOutputThatArrivesInPieces()
+        {
+            Assert.Equal("one\r\ntwo", Tools.ShellOutput(Sh("echo one; sleep 0.3; echo two").StandardOutput));
+
+            Process p = Sh("echo one; sleep 0.3; echo two");
+            Assert.Equal("one\r\ntwo", Tools.ShellOutput(new HeldUpReader(p.StandardOutput.BaseStream), p, ""));
+        }
+
         [Fact]
         public void FileSizesAndHashesOnThePc()
         {
@@ -63,17 +100,22 @@ namespace DORDETEC.Tests
                 File.WriteAllText(small, "hello phone");
                 File.WriteAllBytes(Path.Combine(dir, "a", "b", "big.bin"), new byte[4096]);
 
-                Assert.Equal(11, Tools.GetFileSize(small));
+                Assert.Equal(1, Tools.GetFileSize(small));
                 Assert.Equal(4096 + 11, Tools.GetDirectoryLength(dir));
                 Assert.Equal(4, Tools.GetFileSize(dir));
                 Assert.Equal(0, Tools.GetFileSize(Path.Combine(dir, "none")));
 
+                // a ROM image of 3 GB, beyond an int of bytes
+                using (FileStream rom = File.Create(Path.Combine(dir, "a", "rom.img")))
+                {
+                    rom.SetLength(3L << 30);
+                }
+                Assert.Equal((3 << 20) + 4, Tools.GetFileSize(dir));
+
                 Assert.Equal(Security.MD5("hello phone"), Tools.GetMD5HashFromFile(small));
                 Assert.Matches("^[0-9a-f]{32}$", Tools.GetMD5HashFromFile(small));
 
-                string missing = Path.Combine(dir, "missing.bin");
-                string message = Assert.ThrowsAny<IOException>(() => new FileStream(missing, FileMode.Open)).Message;
-                Assert.Equal(Security.MD5(message), Tools.GetMD5HashFromFile(missing));
+                Assert.Equal("", Tools.GetMD5HashFromFile(Path.Combine(dir, "missing.bin")));
             }
             finally
             {

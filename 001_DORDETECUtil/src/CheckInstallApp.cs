@@ -48,9 +48,9 @@ namespace DORDETEC.Util
                 appdir = string.Empty;
             }
 
-            // isinstall is true only when Path is non-empty and FSO.FileExists accepts it;
+            // isinstall is true only when Path is non-empty and names an existing folder;
             // otherwise an empty string is returned.
-            if (!string.IsNullOrEmpty(appdir) && FSO.FileExists(appdir))
+            if (!string.IsNullOrEmpty(appdir) && Directory.Exists(appdir))
             {
                 isinstall = true;
             }
@@ -100,7 +100,7 @@ namespace DORDETEC.Util
                 appdir = string.Empty;
             }
 
-            if (!string.IsNullOrEmpty(appdir) && FSO.FileExists(appdir))
+            if (!string.IsNullOrEmpty(appdir) && Directory.Exists(appdir))
             {
                 isinstall = true;
             }

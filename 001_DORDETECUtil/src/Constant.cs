@@ -126,7 +126,8 @@ namespace DORDETEC.Util
         public static string AndroidClientVersion = TmpDir + "/androidconnectvs.csv";//手机上保存的手机自动版本
         /// <summary>
         /// Read once from MyDocument. The DownloadDir setter can redirect it, and DownRomPath and
-        /// DownApkPath follow because they read DownloadDir on every access.
+        /// DownApkPath follow because they read DownloadDir on every access, until they are set
+        /// themselves.
         /// </summary>
         private static string downloadDir = MyDocument + "/lexunshuji/download";
         public static DeviceInfo Deviceinfo = null;
@@ -145,12 +146,12 @@ namespace DORDETEC.Util
         /// <summary>
         /// 下载ROM的目录
         /// </summary>
-        public static string DownRomPath { get { return DownloadDir + "/rom"; } set { downRomPath = value; } }
+        public static string DownRomPath { get { return string.IsNullOrEmpty(downRomPath) ? DownloadDir + "/rom" : downRomPath; } set { downRomPath = value; } }
         private static string downApkPath;
         /// <summary>
         /// 下载APK的目录
         /// </summary>
-        public static string DownApkPath { get { return DownloadDir + "/apk"; } set { downApkPath = value; } }
+        public static string DownApkPath { get { return string.IsNullOrEmpty(downApkPath) ? DownloadDir + "/apk" : downApkPath; } set { downApkPath = value; } }
         private static string backUpDir = MyDocument + "/lexunshuji/backup";
         /// <summary>
         /// 备份的目录

@@ -4,6 +4,7 @@ using System.Text;
 using System.IO;
 using System.Security.Cryptography;
 using System.Diagnostics;
+using System.Threading.Tasks;
 using Microsoft.Win32;
 using LitJson;
 
@@ -40,8 +41,11 @@ namespace DORDETEC.Util
                 // get the program, then passes the URL to it. A missing key or a value that is too
                 // short throws, and execution falls through to letting the shell open the URL
                 // directly.
-                RegistryKey key2 = Registry.ClassesRoot.OpenSubKey(@"http\shell\open\command\");
-                string runpath = key2.GetValue("").ToString();
+                string runpath;
+                using (RegistryKey key2 = Registry.ClassesRoot.OpenSubKey(@"http\shell\open\command\"))
+                {
+                    runpath = key2.GetValue("").ToString();
+                }
                 System.Diagnostics.Process.Start(runpath.Substring(0, runpath.Length - 5), url);                
             }
             catch
@@ -87,7 +91,8 @@ namespace DORDETEC.Util
         {
             try
             {
-                dir = dir.Replace("/", "\\").Replace("\\\\", "\\");
+                // A network share keeps its leading double backslash.
+                dir = (dir.StartsWith("\\\\") || dir.StartsWith("//") ? "\\" : "") + dir.Replace("/", "\\").Replace("\\\\", "\\");
                 System.Diagnostics.Process.Start("explorer.exe", dir);
             }
             catch (Exception ex)
@@ -204,15 +209,16 @@ namespace DORDETEC.Util
              
          }
        
+        private static Random rand = new Random();
+
         /// <summary>
         /// 生成一个随机的编辑
         /// </summary>
         /// <returns></returns>
         public static int RandNumber()
         {
-            // A new Random per call is seeded from the clock, so calls in quick succession can
-            // return the same value. The upper bound is exclusive, giving 1 to 999998.
-            var rand = new Random();
+            // One Random serves every call, so calls in quick succession give different values.
+            // The upper bound is exclusive, giving 1 to 999998.
             return rand.Next(1, 999999);
         }
         
@@ -254,20 +260,21 @@ namespace DORDETEC.Util
         /// <returns></returns>
         public static int GetFileSize(string filename)
         {
-            // Returns kilobytes when the size exceeds 1024 bytes and raw bytes otherwise: 1024
-            // stays 1024, 2048 becomes 2. ToInt turns sizes beyond int range into 0, and a missing
-            // path also returns 0.
+            // Returns kilobytes, rounded down, and 1 for 1 to 1024 bytes: 1024 gives 1, 2048 gives
+            // 2. The division is done on the long, so sizes beyond 2 GB are kept; an empty file
+            // or a missing path returns 0.
             int size = 0;
             if (Directory.Exists(filename))
             {
                 long len = GetDirectoryLength(filename);
-                size = ToInt(len);
-                return size > 1024 ? size / 1024 : size;
+                size = ToInt(len > 1024 ? len / 1024 : Math.Min(len, 1));
+                return size;
             }
             else if (File.Exists(filename))
             {
-                size = ToInt(new FileInfo(filename).Length);
-                return size > 1024 ? size / 1024 : size;
+                long len = new FileInfo(filename).Length;
+                size = ToInt(len > 1024 ? len / 1024 : Math.Min(len, 1));
+                return size;
             }
             return 0;
         }
@@ -516,12 +523,12 @@ namespace DORDETEC.Util
         {
             if (sr == null) return string.Empty;
             
-            // A single Read of up to 6020 chars; output that arrives later or runs past that
-            // length is not collected.
+            // Reads in pieces of up to 6020 chars until the command closes its output, so output
+            // that arrives later or runs past that length is collected too.
             char[] cbx = new char[6020];
-            int r = sr.Read(cbx, 0, cbx.Length);
+            int r;
             string str = string.Empty;
-            if (r > 0)
+            while ((r = sr.Read(cbx, 0, cbx.Length)) > 0)
             {
                 str += new string(cbx, 0, r);
             }           
@@ -545,18 +552,26 @@ namespace DORDETEC.Util
 
             while (!str.Contains(Constant.DosHash))
             {
+                int r = 0;
                 try
                 {
-                    // Stops once the process has exited and nothing is left to peek. An exception
-                    // from HasExited is ignored and reading continues.
+                    // Stops once the process has exited and nothing is left to read. Peek gives -1
+                    // after a short read even while the last piece that the process wrote as it
+                    // exited is still in the pipe, so one more read is made; it is waited for only
+                    // a moment, as a server that the process started may hold the pipe open. An
+                    // exception from HasExited is ignored and reading continues.
                     if (process.HasExited && sr.Peek() <= 0)
                     {
-                        break;
+                        Task<int> rest = sr.ReadAsync(cbx, 0, cbx.Length);
+                        if (!rest.Wait(100) || (r = rest.Result) <= 0)
+                        {
+                            break;
+                        }
                     }
                 }
                 catch (Exception) { }
                
-                int r = sr.Read(cbx, 0, cbx.Length);
+                r = r > 0 ? r : sr.Read(cbx, 0, cbx.Length);
                 if (r > 0)
                 {
                     str += new string(cbx, 0, r);
@@ -612,12 +627,14 @@ namespace DORDETEC.Util
         {
             try
             {
-                // Any failure returns the MD5 of the exception message instead of throwing, so an
-                // error result has the same format as a real hash.
-                FileStream file = new FileStream(fileName, FileMode.Open);
-                System.Security.Cryptography.MD5 md5 = new MD5CryptoServiceProvider();
-                byte[] retVal = md5.ComputeHash(file);
-                file.Close();
+                // Any failure returns an empty string instead of throwing, which no real hash is.
+                // The file is closed whether or not the hash is computed.
+                byte[] retVal;
+                using (FileStream file = new FileStream(fileName, FileMode.Open, FileAccess.Read))
+                {
+                    System.Security.Cryptography.MD5 md5 = new MD5CryptoServiceProvider();
+                    retVal = md5.ComputeHash(file);
+                }
 
                 StringBuilder sb = new StringBuilder();
                 for (int i = 0; i < retVal.Length; i++)
@@ -626,9 +643,9 @@ namespace DORDETEC.Util
                 }
                 return sb.ToString().ToLower();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                return Security.MD5(ex.Message);
+                return string.Empty;
             }
         }
     }
