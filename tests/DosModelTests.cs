@@ -93,6 +93,7 @@ namespace DORDETEC.Tests
 
                 Assert.True(Dos.Pull("/sdcard/contacts.vcf", back));
                 Assert.Equal("backup of contacts", File.ReadAllText(back));
+                Assert.False(Dos.Pull("/sdcard/none.vcf", back));
             }
             finally
             {
@@ -131,7 +132,7 @@ namespace DORDETEC.Tests
             Assert.True(fastboot.IsFastboot);
 
             fastboot.Reboot();
-            Assert.Equal(DeviceState.Normal, Dos.GetDeviceState());
+            Assert.Equal(DeviceState.Normal, new DosModel().GetDeviceState());
         }
 
         [Fact]

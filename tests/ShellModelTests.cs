@@ -82,6 +82,13 @@ namespace DORDETEC.Tests
                 File.WriteAllBytes(file, new byte[3 * 1024 + 100]);
                 Push(file, "/data/local/tmp/blob.bin");
                 Assert.Equal(3, Shell.GetFileSize("/data/local/tmp/blob.bin"));
+                File.WriteAllText(Phone.File("/data/local/tmp/small.txt"), "small");
+                Assert.Equal(1, Shell.GetFileSize("/data/local/tmp/small.txt"));
+                using (FileStream rom = File.Create(Phone.File("/mnt/sdcard/rom.img")))
+                {
+                    rom.SetLength(3L << 30);
+                }
+                Assert.Equal(3 << 20, Shell.GetFileSize("/mnt/sdcard/rom.img"));
                 Assert.Equal(Tools.GetMD5HashFromFile(file), Shell.Md5sum("/data/local/tmp/blob.bin"));
 
                 Shell.Ddifof("/data/local/tmp/blob.bin", "/dev/block/mmcblk0p9");
@@ -168,6 +175,7 @@ namespace DORDETEC.Tests
                 Shell.Chmod(Constant.Flash_imagepath);
                 Push(image, Constant.Recovery_imagepath);
 
+                Assert.False(Shell.FlashImage("recovery", Constant.DataLocalTmpDir + "none.img"));
                 Assert.True(Shell.FlashImage("recovery", Constant.Recovery_imagepath));
                 Assert.Equal("recovery image", File.ReadAllText(Phone.File("/dev/block/recovery")));
             }

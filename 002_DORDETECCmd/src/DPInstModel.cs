@@ -75,8 +75,9 @@ namespace DORDETEC.Cmd
             }
             catch (Exception e)
             {
-                // A failed start is only logged; the code then goes on to read the streams.
+                // A failed start is logged and passed on to the caller with its own cause.
                 Log.Exception("DPInstModel-63:" + e.Message);
+                throw;
             }
             dpinstConsole.StandardInput.AutoFlush = true;
           StreamReader sr = dpinstConsole.StandardOutput;

@@ -120,8 +120,8 @@ namespace DORDETEC.Cmd
         {
             string command = string.Format("pull \"{0}\" \"{1}\"", from, to);
             string str = Exec(command);
-            // Always returns true; the adb output is read but not inspected.
-            return true;
+            // adb answers a failed pull with a non-zero exit code; its message may go to stderr.
+            return commandConsole.ExitCode == 0;
 
         }
 

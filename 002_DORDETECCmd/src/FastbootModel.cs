@@ -13,8 +13,8 @@ namespace DORDETEC.Cmd
         {
             try
             {
-                fastbootConsole.Close();
                 fastbootConsole.Kill();
+                fastbootConsole.Close();
             }
             catch (Exception ex)
             {

@@ -188,8 +188,8 @@ namespace DORDETEC.Cmd
 
                 if (arrtemp.Length > 5)
                 {
-                    size = Tools.ToInt(arrtemp[4]);
-                    size = size > 1024 ? (size / 1024) : size;
+                    long length = (long)Tools.ToDouble(arrtemp[4]);
+                    size = Tools.ToInt(length > 1024 ? (length / 1024) : Math.Min(length, 1));
                 }
             }
             return size;
@@ -312,11 +312,13 @@ namespace DORDETEC.Cmd
         {
 
             bool output = false;
+            bool append = false;
             for (int i = 0; i < scriptlist.Count; i++)
             {
                 if (scriptlist[i] != "")
                 {
-                    output = this.Echo(filepath, scriptlist[i], i > 0);
+                    output = this.Echo(filepath, scriptlist[i], append);
+                    append = true;
                 }
             }
             return output;
@@ -339,7 +341,7 @@ namespace DORDETEC.Cmd
             string useroot = useRoot ? "su; " : "";
             string command = string.Format(("{0}{1} \"{2}\" \"{3}\" "), useroot, Constant.Flash_imagepath, partition, from);
             var ret = Exec(command);
-            return true;
+            return ret.Trim() == "";
         }
         /// <summary>
         /// 刷入recovery image
