@@ -69,8 +69,15 @@ namespace DORDETEC.Cmd
 
             commandConsole.StandardInput.AutoFlush = true;
             // A known marker line is echoed into stdin; Tools.ShellOutput reads the output stream
-            // of this process.
-            commandConsole.StandardInput.WriteLine("echo sjlexundoshash");
+            // of this process. A command that has already exited has closed its stdin, and the
+            // line is then dropped.
+            try
+            {
+                commandConsole.StandardInput.WriteLine("echo sjlexundoshash");
+            }
+            catch (IOException)
+            {
+            }
             sr = commandConsole.StandardOutput;
             var returnstr = Tools.ShellOutput(sr, commandConsole, command);
             Log.Doscmd(command);
