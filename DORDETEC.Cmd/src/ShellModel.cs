@@ -17,12 +17,12 @@ namespace DORDETEC.Cmd
         public Process StartShell()
         {
             Close();
-            shellConsole.StartInfo.Arguments = ("shell");
+            shellConsole.StartInfo.Arguments = "shell";
             shellConsole.StartInfo = si;
             shellConsole.Start();
             shellConsole.StandardInput.AutoFlush = true;
             shellConsole.StandardOutput.BaseStream.Flush();
-            shellConsole.StandardInput.WriteLine(("export PS1={0}"), Constant.ShellPrefix);
+            shellConsole.StandardInput.WriteLine("export PS1={0}", Constant.ShellPrefix);
             is_PS1 = true;
             return shellConsole;
         }
@@ -71,14 +71,14 @@ namespace DORDETEC.Cmd
 
             if (usebusybox)
             {
-                if ((command.IndexOf("su; ") == 0))
+                if (command.IndexOf("su; ") == 0)
                 {
                     command = command.Substring(4);
-                    command = ("su; " + Constant.BusyBoxpath + " ") + command;
+                    command = "su; " + Constant.BusyBoxpath + " " + command;
                 }
                 else
                 {
-                    command = (Constant.BusyBoxpath + " ") + command;
+                    command = Constant.BusyBoxpath + " " + command;
                 }
             }
             bool proexit;
@@ -115,14 +115,14 @@ namespace DORDETEC.Cmd
         {
             if (string.IsNullOrEmpty(path)) return string.Empty;
 
-            string command = string.Format(("cat \"{0}\" "), path);
+            string command = string.Format("cat \"{0}\" ", path);
             string ret = Exec(command, false);
             return ret;
         }
 
         public bool Cat(string from, string to)
         {
-            string command = string.Format(("cat \"{0}\" > \"{1}\" "), from, to);
+            string command = string.Format("cat \"{0}\" > \"{1}\" ", from, to);
             var ret = Exec(command).Trim().ToLower();
             FSO.WriteFile("log.txt", ret + "\n", true);
             if (ret.Contains("permission denied") || ret.Contains("operation not permitted") || ret.Contains("not found") || ret.Contains("you must be root")) return false;
@@ -141,7 +141,7 @@ namespace DORDETEC.Cmd
         /// </summary>
         public string Chmod(string path, ChmodType ct)
         {
-            string command = ("chmod {0} {1}");
+            string command = "chmod {0} {1}";
             string wtf = string.Format(command, ct.GetHashCode().ToString(), path);
             return Exec(wtf, false);
         }
@@ -151,7 +151,7 @@ namespace DORDETEC.Cmd
 
         public string CurrentUser()
         {
-            string preuserId = ("id");
+            string preuserId = "id";
             return Exec(preuserId, false);
         }
 
@@ -161,7 +161,7 @@ namespace DORDETEC.Cmd
         public int GetFileSize(string filepath)
         {
 
-            string preGetFileSize = ("ls -l \"{0}\"");
+            string preGetFileSize = "ls -l \"{0}\"";
             string preclist = string.Format(preGetFileSize, filepath);
 
             string output = Exec(preclist, true).Trim();
@@ -171,7 +171,7 @@ namespace DORDETEC.Cmd
                 output = Exec(preclist, true).Trim();
             }
 
-            string pattern = ("\\s+(?<size>\\d+)\\s+");
+            string pattern = "\\s+(?<size>\\d+)\\s+";
             Match m = Regex.Match(output, pattern, RegexOptions.IgnoreCase);
             int size = 0;
             if (m.Success)
@@ -182,7 +182,7 @@ namespace DORDETEC.Cmd
 
             if (size == 0)
             {
-                var temp = output = Regex.Replace(output, ("\\s+"), (" "));
+                var temp = output = Regex.Replace(output, "\\s+", " ");
 
                 string[] arrtemp = temp.Split(' ');
 
@@ -200,14 +200,14 @@ namespace DORDETEC.Cmd
         public bool ExitFile(string filepath)
         {
 
-            string preGetFileSize = ("ls -l \"{0}\"");
+            string preGetFileSize = "ls -l \"{0}\"";
 
             string preclist = string.Format(preGetFileSize, filepath);
 
             string output = Exec(preclist, true).Trim();
 
-            string pattern = ("No such file or directory");
-            return (!Regex.IsMatch(output, pattern, RegexOptions.IgnoreCase));
+            string pattern = "No such file or directory";
+            return !Regex.IsMatch(output, pattern, RegexOptions.IgnoreCase);
 
         }
         #endregion
@@ -215,14 +215,14 @@ namespace DORDETEC.Cmd
 
         public string Mkdir(string path)
         {
-            return Mkdir(path, (""));
+            return Mkdir(path, "");
         }
         /// <summary>
         /// 创建文件夹
         /// </summary>
         public string Mkdir(string path, string param)
         {
-            return Exec(string.Format(("mkdir {0} {1}"), param, path), true);
+            return Exec(string.Format("mkdir {0} {1}", param, path), true);
         }
 
         #endregion
@@ -238,9 +238,9 @@ namespace DORDETEC.Cmd
         /// </summary>
         public string Remount(string path, RemountType rt)
         {
-            string waht = string.Format(("mount -o remount,{0} {1}"), Enum.GetName(typeof(RemountType), rt).ToLower(), path);
+            string waht = string.Format("mount -o remount,{0} {1}", Enum.GetName(typeof(RemountType), rt).ToLower(), path);
             Exec(waht, true);
-            waht = string.Format(("su; mount -o remount {0} {1}"), Enum.GetName(typeof(RemountType), rt).ToLower(), path);
+            waht = string.Format("su; mount -o remount {0} {1}", Enum.GetName(typeof(RemountType), rt).ToLower(), path);
             return Exec(waht, true);
         }
 
@@ -250,7 +250,7 @@ namespace DORDETEC.Cmd
 
         public bool Rm(string filepath)
         {
-            return Rm(filepath, (""), true);
+            return Rm(filepath, "", true);
         }
         /// <summary>
         /// 删除文件
@@ -263,13 +263,13 @@ namespace DORDETEC.Cmd
             }
 
             string commandText=string.Empty;
-            if (filepath.Contains(("*")))
+            if (filepath.Contains("*"))
             {
-                commandText = string.Format(("rm {0} {1} "), param, filepath);
+                commandText = string.Format("rm {0} {1} ", param, filepath);
             }
             else
             {
-                commandText = string.Format(("rm {0} \"{1}\" "), param, filepath);
+                commandText = string.Format("rm {0} \"{1}\" ", param, filepath);
             }
 
             var ret = Exec(commandText, true).Trim();
@@ -283,9 +283,9 @@ namespace DORDETEC.Cmd
         /// <returns></returns>
         public string ShellPrefix()
         {
-            string commandText = ("echo shellprefix");
+            string commandText = "echo shellprefix";
             string output = Exec(commandText);
-            output = ((((output.Replace(("\r"), string.Empty)).Replace(("\n"), string.Empty)).Replace(("shellprefix"), string.Empty)).Replace(commandText, string.Empty));
+            output = output.Replace("\r", string.Empty).Replace("\n", string.Empty).Replace("shellprefix", string.Empty).Replace(commandText, string.Empty);
             return output;
         }
         #endregion
@@ -297,12 +297,12 @@ namespace DORDETEC.Cmd
         {
             if (script == "") return false;
             bool output = false;
-            script = script.Replace(("'"), ("\""));
+            script = script.Replace("'", "\"");
             //单行 命令
-            string ss = isAppend ? (">>") : (">");
-            string commandText = string.Format(("echo '{0}' {1} {2}"), script, ss, filepath);
+            string ss = isAppend ? ">>" : ">";
+            string commandText = string.Format("echo '{0}' {1} {2}", script, ss, filepath);
             string str = Exec(commandText, true).Trim();
-            output = (str == "");
+            output = str == "";
             return output;
         }
         /// <summary>
@@ -327,7 +327,7 @@ namespace DORDETEC.Cmd
 
         public bool Mv(string from, string to)
         {
-            string commandText = string.Format(("mv \"{0}\" \"{1}\" "), from, to);
+            string commandText = string.Format("mv \"{0}\" \"{1}\" ", from, to);
             return Exec(commandText).Trim() == "";
         }
 
@@ -339,7 +339,7 @@ namespace DORDETEC.Cmd
         public bool FlashImage(string partition, string from, bool useRoot)
         {
             string useroot = useRoot ? "su; " : "";
-            string command = string.Format(("{0}{1} \"{2}\" \"{3}\" "), useroot, Constant.Flash_imagepath, partition, from);
+            string command = string.Format("{0}{1} \"{2}\" \"{3}\" ", useroot, Constant.Flash_imagepath, partition, from);
             var ret = Exec(command);
             return ret.Trim() == "";
         }
@@ -358,7 +358,7 @@ namespace DORDETEC.Cmd
 
         public bool Ddifof(string from, string to)
         {
-            string command = string.Format(("dd if={0} of={1}"), from, to);
+            string command = string.Format("dd if={0} of={1}", from, to);
             var ret = Exec(command, true);
             return ret.Contains("bytes");
         }
@@ -369,7 +369,7 @@ namespace DORDETEC.Cmd
 
         public string Md5sum(string path)
         {
-            string command = string.Format(("md5sum {0}"), path);
+            string command = string.Format("md5sum {0}", path);
             var ret = Exec(command);
             ret = ret.Replace(path, "").Trim();
             return ret.ToLower();
@@ -382,8 +382,8 @@ namespace DORDETEC.Cmd
 
         public bool UseRoot()
         {
-            string rt = Exec(("su")).ToLower();
-            bool ret = rt.Contains(("not found")) || rt.Contains(("denied"));
+            string rt = Exec("su").ToLower();
+            bool ret = rt.Contains("not found") || rt.Contains("denied");
             return !ret;
         }
 
@@ -399,7 +399,7 @@ namespace DORDETEC.Cmd
         /// <returns></returns>
         public string Sync()
         {
-            return Exec(("sync"));
+            return Exec("sync");
         }
 
         /// <summary>
@@ -423,7 +423,7 @@ namespace DORDETEC.Cmd
         /// <returns></returns>
         public string Reboot()
         {
-            return Exec(("reboot"));
+            return Exec("reboot");
         }
         /// <summary>
         /// 重启手机到recovery模式
@@ -432,11 +432,11 @@ namespace DORDETEC.Cmd
         [Obsolete()]
         public string RebootRecovery()
         {
-            return Exec(("reboot recovery"));
+            return Exec("reboot recovery");
         }
         public string RebootBootloader()
         {
-            return Exec(("reboot bootloader"));
+            return Exec("reboot bootloader");
         }
         #endregion
 
@@ -452,15 +452,15 @@ namespace DORDETEC.Cmd
         }
         public int CurrentId(bool useroot)
         {
-            string command = useroot ? ("su -c id") : ("id");
+            string command = useroot ? "su -c id" : "id";
             string ret = Exec(command);
 
-            Match match12 = Regex.Match(ret, (@"uid=(?<userid>\d+)"), RegexOptions.IgnoreCase);
+            Match match12 = Regex.Match(ret, @"uid=(?<userid>\d+)", RegexOptions.IgnoreCase);
             int userid = -1;
             if (match12.Success)
             {
 
-                userid = Tools.ToInt(match12.Groups[("userid")].Value);
+                userid = Tools.ToInt(match12.Groups["userid"].Value);
             }
             return userid;
         }
@@ -470,7 +470,7 @@ namespace DORDETEC.Cmd
 
         public void Exit()
         {
-            string command = ("exit");
+            string command = "exit";
             this.Exec(command);
         }
         #endregion
@@ -479,16 +479,16 @@ namespace DORDETEC.Cmd
 
         public string GetAppListByPackAge(string package)
         {
-            string commandText = ("pm list packages {0}");
+            string commandText = "pm list packages {0}";
             var output = Exec(string.Format(commandText, package)).Trim();
             return output;
         }
 
         public bool IsInstallApk(string package)
         {
-            if (package.EndsWith(("." + "apk")))
+            if (package.EndsWith(".apk"))
             {
-                package = package.Replace(("." + "apk"), string.Empty);
+                package = package.Replace(".apk", string.Empty);
             }
 
             var output = GetAppListByPackAge(package);
@@ -502,9 +502,9 @@ namespace DORDETEC.Cmd
         /// </summary>
         public bool AmStart(string package, string key, string val)
         {
-            string command = String.Format(("am start -n {0} -c category -e {1} {2} -f 67108864"), package, key, val);
+            string command = String.Format("am start -n {0} -c category -e {1} {2} -f 67108864", package, key, val);
             string ret = Exec(command);
-            if (ret.Contains(("Stopped")) && ret.Contains(("signal")))
+            if (ret.Contains("Stopped") && ret.Contains("signal"))
             {
                 int count = 0;
                 while (this.CurrentId() == 0)
@@ -517,11 +517,11 @@ namespace DORDETEC.Cmd
                         break;
                     }
                 }
-                command = String.Format(("am start -n {0} -c category -e {1} {2} -f 67108864"), package, key, val);
+                command = String.Format("am start -n {0} -c category -e {1} {2} -f 67108864", package, key, val);
                 ret = Exec(command);
             }
             this.UseRoot();
-            return ret != "" && !ret.Contains(("Warning"));
+            return ret != "" && !ret.Contains("Warning");
         }
 
         public bool AmStart(string package, ClientInterExtras info)
@@ -542,7 +542,7 @@ namespace DORDETEC.Cmd
         #region 获取目录列表
         public string Ls(string path)
         {
-            string preGetFileSize = ("ls \"{0}\"");
+            string preGetFileSize = "ls \"{0}\"";
             string preclist = string.Format(preGetFileSize, path);
             string output = Exec(preclist);
             return output;
@@ -560,7 +560,7 @@ namespace DORDETEC.Cmd
         public void Cp(string from, string to)
         {
 
-            string preCommand = ("cp \"{0}\" \"{1}\"");
+            string preCommand = "cp \"{0}\" \"{1}\"";
             string command = string.Format(preCommand, from, to);
 
             var ret = Exec(command, true);
@@ -572,7 +572,7 @@ namespace DORDETEC.Cmd
 
         public void Screens()
         {
-            string preCommand = ("{0} {1}");
+            string preCommand = "{0} {1}";
             string command = String.Format(preCommand, Constant.ScreensTools, Constant.ScreensHotPath);
             Exec(command);
         }
@@ -586,18 +586,18 @@ namespace DORDETEC.Cmd
             {
                 return path;
             }
-            string preCommand = ("df /dev/block/mmcblk1p1");
+            string preCommand = "df /dev/block/mmcblk1p1";
             string output = Exec(preCommand, true);
-            string pattern = ("\\s+(?<total>[0-9a-zA-Z.]+)\\s+(?<used>[0-9a-zA-Z.]+)\\s+(?<free>[0-9a-zA-Z.]+)\\s+(?<block>[0-9a-zA-Z.%]+)\\s+(?<mount>[0-9a-zA-Z.%_/]+)");
+            string pattern = "\\s+(?<total>[0-9a-zA-Z.]+)\\s+(?<used>[0-9a-zA-Z.]+)\\s+(?<free>[0-9a-zA-Z.]+)\\s+(?<block>[0-9a-zA-Z.%]+)\\s+(?<mount>[0-9a-zA-Z.%_/]+)";
             Match m = Regex.Match(output, pattern, RegexOptions.IgnoreCase);
             string matchmount = string.Empty;
             if (m.Success)
             {
-                matchmount = Tools.ToString(m.Groups[("mount")].Value).Trim();
+                matchmount = Tools.ToString(m.Groups["mount"].Value).Trim();
             }
             if (!string.IsNullOrEmpty(matchmount))
             {
-                path = ("/") + matchmount.Trim('/') + ("/");
+                path = "/" + matchmount.Trim('/') + "/";
             }
             return path;
         }
@@ -605,17 +605,17 @@ namespace DORDETEC.Cmd
         {
             List<MountSdcardInfo> listInfo = new List<MountSdcardInfo>();
             this.UseRoot();
-            var output = this.Cat(("/system/etc/vold.fstab"));
-            output = output.Replace(("\r"), ("\n"));
+            var output = this.Cat("/system/etc/vold.fstab");
+            output = output.Replace("\r", "\n");
             string[] split = output.Split('\n');
             string lineText = string.Empty;
             for (int i = 0; i < split.Length; i++)
             {
                 lineText = split[i].Trim();
-                if (lineText.StartsWith(("dev_mount")))
+                if (lineText.StartsWith("dev_mount"))
                 {
-                    Regex reg = new Regex(("\\s+"));
-                    lineText = reg.Replace(lineText, ("\t"));
+                    Regex reg = new Regex("\\s+");
+                    lineText = reg.Replace(lineText, "\t");
                     string[] regarr = lineText.Split('\t');
                     if (regarr.Length > 3)
                     {
@@ -634,10 +634,10 @@ namespace DORDETEC.Cmd
         #region df
         public DfInfo Df(string path, string param)
         {
-            string preDfCommand = ("df {0} {1}");
+            string preDfCommand = "df {0} {1}";
             string command = string.Format(preDfCommand, param, path);
             string output = Exec(command, true).Trim();
-            string pattern = ("No such file or directory");
+            string pattern = "No such file or directory";
             Match m1 = Regex.Match(output, pattern, RegexOptions.IgnoreCase);
             DfInfo info = null;
             if (m1.Success)
@@ -648,13 +648,13 @@ namespace DORDETEC.Cmd
             char symbol = '\u0001';
             if (output.Contains("\r\n"))
             {
-                string[] outputarr = output.Replace(("\r\n"), symbol.ToString())
+                string[] outputarr = output.Replace("\r\n", symbol.ToString())
                     .Split(symbol);
                 if (outputarr.Length > 1)
                 {
                     for (int i = 0; i < outputarr.Length; i++)
                     {
-                        if (outputarr[i].Contains(path) && Regex.IsMatch(outputarr[i], ("\\s+") + "(?<total>[0-9a-zA-Z]+)\\s+(?<used>[0-9a-zA-Z]+)\\s+(?<free>[0-9a-zA-Z]+)\\s+(?<block>[0-9a-zA-Z]+)"))
+                        if (outputarr[i].Contains(path) && Regex.IsMatch(outputarr[i], "\\s+(?<total>[0-9a-zA-Z]+)\\s+(?<used>[0-9a-zA-Z]+)\\s+(?<free>[0-9a-zA-Z]+)\\s+(?<block>[0-9a-zA-Z]+)"))
                         {
                             output = outputarr[i];
                             break;
@@ -663,29 +663,29 @@ namespace DORDETEC.Cmd
                     IscontainsSymbol = true;
                 }
             }
-            pattern = ("\\/.*:(?<total>.*)total,(?<used>.*)used,(?<free>.*)available.*block.*size(?<block>[\\s\\d]+)");
+            pattern = "\\/.*:(?<total>.*)total,(?<used>.*)used,(?<free>.*)available.*block.*size(?<block>[\\s\\d]+)";
             Match m = Regex.Match(output, pattern, RegexOptions.IgnoreCase);
             if (!m.Success)
             {
-                pattern = ("Filesystem\\s*Size\\s*Used\\s*Free\\s*Blksize");
+                pattern = "Filesystem\\s*Size\\s*Used\\s*Free\\s*Blksize";
                 Match m2 = Regex.Match(output, pattern, RegexOptions.IgnoreCase);
                 if (m2.Success)
                 {
-                    pattern = string.Format(("{0}\\s+(?<total>[0-9a-zA-Z]+)\\s+(?<used>[0-9a-zA-Z]+)\\s+(?<free>[0-9a-zA-Z]+)\\s+(?<block>[0-9a-zA-Z]+)"), Tools.RegexToString(path));
+                    pattern = string.Format("{0}\\s+(?<total>[0-9a-zA-Z]+)\\s+(?<used>[0-9a-zA-Z]+)\\s+(?<free>[0-9a-zA-Z]+)\\s+(?<block>[0-9a-zA-Z]+)", Tools.RegexToString(path));
                     m = Regex.Match(output, pattern, RegexOptions.IgnoreCase);
                 }
             }
             if (!m.Success && IscontainsSymbol)
             {
-                pattern = (@"\s+(?<total>[0-9a-zA-Z.]+)\s+(?<used>[0-9a-zA-Z.]+)\s+(?<free>[0-9a-zA-Z.]+)\s+(?<block>[0-9a-zA-Z.]+)");
+                pattern = @"\s+(?<total>[0-9a-zA-Z.]+)\s+(?<used>[0-9a-zA-Z.]+)\s+(?<free>[0-9a-zA-Z.]+)\s+(?<block>[0-9a-zA-Z.]+)";
                 m = Regex.Match(output, pattern, RegexOptions.IgnoreCase);
             }
             if (m.Success)
             {
-                int total = Tools.GetSizeByOutput(m.Groups[("total")].Value);
-                int used = Tools.GetSizeByOutput(m.Groups[("used")].Value);
-                int free = Tools.GetSizeByOutput(m.Groups[("free")].Value);
-                int block = Tools.GetSizeByOutput(m.Groups[("block")].Value);
+                int total = Tools.GetSizeByOutput(m.Groups["total"].Value);
+                int used = Tools.GetSizeByOutput(m.Groups["used"].Value);
+                int free = Tools.GetSizeByOutput(m.Groups["free"].Value);
+                int block = Tools.GetSizeByOutput(m.Groups["block"].Value);
                 info = new DfInfo(path, total, used, free, block);
             }
             return info;
