@@ -73,7 +73,7 @@ namespace DORDETEC.Cmd
             // line is then dropped.
             try
             {
-                commandConsole.StandardInput.WriteLine("echo sjlexundoshash");
+                commandConsole.StandardInput.WriteLine("echo " + Constant.DosHash);
             }
             catch (IOException)
             {

@@ -98,7 +98,7 @@ namespace DORDETEC.Cmd
 
             shellConsole.StandardOutput.BaseStream.Flush();
             shellConsole.StandardInput.WriteLine(command);
-            shellConsole.StandardInput.WriteLine("echo sjlexundoshash");
+            shellConsole.StandardInput.WriteLine("echo " + Constant.DosHash);
             StreamReader sr = shellConsole.StandardOutput;
             var ret = Tools.ShellOutput(sr, shellConsole, command);
 
