@@ -408,16 +408,16 @@ namespace DORDETEC.Util
         public static string BoardModel
         {
             get {
-                string strHardDiskID = string.Empty;
+                string strBoardModel = string.Empty;
                 // Takes only the first baseboard's Product value; empty when no baseboard is
                 // returned.
                 var searcher = new System.Management.ManagementObjectSearcher("select * from Win32_baseboard");
                 foreach (System.Management.ManagementObject share in searcher.Get())
                 {
-                    strHardDiskID = Tools.ToString(share["Product"]);
+                    strBoardModel = Tools.ToString(share["Product"]);
                     break;
                 }
-                return strHardDiskID;
+                return strBoardModel;
             }
         }
         /// <summary>

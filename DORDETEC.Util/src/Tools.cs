@@ -42,9 +42,9 @@ namespace DORDETEC.Util
                 // short throws, and execution falls through to letting the shell open the URL
                 // directly.
                 string runpath;
-                using (RegistryKey key2 = Registry.ClassesRoot.OpenSubKey(@"http\shell\open\command\"))
+                using (RegistryKey key = Registry.ClassesRoot.OpenSubKey(@"http\shell\open\command\"))
                 {
-                    runpath = key2.GetValue("").ToString();
+                    runpath = key.GetValue("").ToString();
                 }
                 System.Diagnostics.Process.Start(runpath.Substring(0, runpath.Length - 5), url);                
             }
@@ -525,12 +525,12 @@ namespace DORDETEC.Util
             
             // Reads in pieces of up to 6020 chars until the command closes its output, so output
             // that arrives later or runs past that length is collected too.
-            char[] cbx = new char[6020];
+            char[] buffer = new char[6020];
             int r;
             string str = string.Empty;
-            while ((r = sr.Read(cbx, 0, cbx.Length)) > 0)
+            while ((r = sr.Read(buffer, 0, buffer.Length)) > 0)
             {
-                str += new string(cbx, 0, r);
+                str += new string(buffer, 0, r);
             }           
             str = FormatSrOutput(str,command);
             return str;
@@ -546,7 +546,7 @@ namespace DORDETEC.Util
         public static string ShellOutput(StreamReader sr, Process process,string command)
         {
             if (sr == null) return string.Empty;
-            char[] cbx = new char[20480];
+            char[] buffer = new char[20480];
 
             string str = string.Empty;
 
@@ -562,7 +562,7 @@ namespace DORDETEC.Util
                     // exception from HasExited is ignored and reading continues.
                     if (process.HasExited && sr.Peek() <= 0)
                     {
-                        Task<int> rest = sr.ReadAsync(cbx, 0, cbx.Length);
+                        Task<int> rest = sr.ReadAsync(buffer, 0, buffer.Length);
                         if (!rest.Wait(100) || (r = rest.Result) <= 0)
                         {
                             break;
@@ -571,10 +571,10 @@ namespace DORDETEC.Util
                 }
                 catch (Exception) { }
                
-                r = r > 0 ? r : sr.Read(cbx, 0, cbx.Length);
+                r = r > 0 ? r : sr.Read(buffer, 0, buffer.Length);
                 if (r > 0)
                 {
-                    str += new string(cbx, 0, r);
+                    str += new string(buffer, 0, r);
                 }
                 // The echoed command line contains the marker too, so it is removed on each pass;
                 // only the marker printed as output ends the loop.
