@@ -112,8 +112,8 @@ namespace DORDETEC.Cmd
 
         public static Process AdbExistProcess()
         {
-            Process process2 = null;
-            int num = 0;
+            Process process = null;
+            int pid = 0;
             Process p = null;
             string theOutput = string.Empty;
             try
@@ -139,8 +139,8 @@ namespace DORDETEC.Cmd
                         var linestr = theOutput.Split(',');
                         if (linestr[1].EndsWith(AdbPortkey))
                         {
-                            num = Tools.ToInt(linestr[4]);
-                            if (num > 0)
+                            pid = Tools.ToInt(linestr[4]);
+                            if (pid > 0)
                             {
                                 break;
                             }
@@ -152,8 +152,8 @@ namespace DORDETEC.Cmd
                         var linestr = theOutput.Split(',');
                         if (linestr[1].EndsWith(AdbPortkey))
                         {
-                            num = Tools.ToInt(linestr[3]);
-                            if (num > 0)
+                            pid = Tools.ToInt(linestr[3]);
+                            if (pid > 0)
                             {
                                 break;
                             }
@@ -162,18 +162,18 @@ namespace DORDETEC.Cmd
                 }
                 p.Close();
                 p.Dispose();
-                if (num > 0)
+                if (pid > 0)
                 {
-                    process2 = Process.GetProcessById(num);
+                    process = Process.GetProcessById(pid);
                 }
             }
             catch (Exception ex)
             {
-                num = 0;
-                process2 = null;
+                pid = 0;
+                process = null;
                 Log.Exception(ex);
             }
-            return process2;
+            return process;
         }
 
         private static Process GetExistProcess(string filename)

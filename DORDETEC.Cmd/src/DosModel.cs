@@ -279,14 +279,14 @@ namespace DORDETEC.Cmd
                 return result;
             }
             bool isShellModelOid = false;
-            Char abc = '\u0001';
+            char symbol = '\u0001';
             if (resultstr.Contains("\r\n"))
             {
                 // 跳过未被shell调起的错误，命令会被重复输入，形如：
                 // 已拒绝访问。 No such file or directory df /storage
                 // 命令输出\r\n
                 // total used free ...
-                var tmpresult = resultstr.Replace("\r\n", abc.ToString()).Split(abc);
+                var tmpresult = resultstr.Replace("\r\n", symbol.ToString()).Split(symbol);
                 // Only the last CRLF segment is kept, dropping echoed commands and error text;
                 // isShellModelOid enables the loose column pattern below.
                 if (tmpresult.Length > 1)
@@ -410,8 +410,8 @@ namespace DORDETEC.Cmd
         {
             get
             {
-                DeviceState ss = GetDeviceState();
-                return ss == DeviceState.Normal;
+                DeviceState state = GetDeviceState();
+                return state == DeviceState.Normal;
             }
         }
         /// <summary>
@@ -421,8 +421,8 @@ namespace DORDETEC.Cmd
         {
             get
             {
-                DeviceState ss = GetDeviceState();
-                return ss == DeviceState.OffLine;
+                DeviceState state = GetDeviceState();
+                return state == DeviceState.OffLine;
             }
         }
 
@@ -433,8 +433,8 @@ namespace DORDETEC.Cmd
         {
             get
             {
-                DeviceState ss = GetDeviceState();
-                return ss == DeviceState.Normal;
+                DeviceState state = GetDeviceState();
+                return state == DeviceState.Normal;
             }
         }
 

@@ -142,8 +142,8 @@ namespace DORDETEC.Cmd
         public string Chmod(string path, ChmodType ct)
         {
             string command = "chmod {0} {1}";
-            string wtf = string.Format(command, ct.GetHashCode().ToString(), path);
-            return Exec(wtf, false);
+            string commandText = string.Format(command, ct.GetHashCode().ToString(), path);
+            return Exec(commandText, false);
         }
         #endregion
 
@@ -162,13 +162,13 @@ namespace DORDETEC.Cmd
         {
 
             string preGetFileSize = "ls -l \"{0}\"";
-            string preclist = string.Format(preGetFileSize, filepath);
+            string command = string.Format(preGetFileSize, filepath);
 
-            string output = Exec(preclist, true).Trim();
+            string output = Exec(command, true).Trim();
             if (output == "")
             {
 
-                output = Exec(preclist, true).Trim();
+                output = Exec(command, true).Trim();
             }
 
             string pattern = "\\s+(?<size>\\d+)\\s+";
@@ -200,11 +200,11 @@ namespace DORDETEC.Cmd
         public bool ExitFile(string filepath)
         {
 
-            string preGetFileSize = "ls -l \"{0}\"";
+            string preCommand = "ls -l \"{0}\"";
 
-            string preclist = string.Format(preGetFileSize, filepath);
+            string command = string.Format(preCommand, filepath);
 
-            string output = Exec(preclist, true).Trim();
+            string output = Exec(command, true).Trim();
 
             string pattern = "No such file or directory";
             return !Regex.IsMatch(output, pattern, RegexOptions.IgnoreCase);
@@ -238,10 +238,10 @@ namespace DORDETEC.Cmd
         /// </summary>
         public string Remount(string path, RemountType rt)
         {
-            string waht = string.Format("mount -o remount,{0} {1}", Enum.GetName(typeof(RemountType), rt).ToLower(), path);
-            Exec(waht, true);
-            waht = string.Format("su; mount -o remount {0} {1}", Enum.GetName(typeof(RemountType), rt).ToLower(), path);
-            return Exec(waht, true);
+            string commandText = string.Format("mount -o remount,{0} {1}", Enum.GetName(typeof(RemountType), rt).ToLower(), path);
+            Exec(commandText, true);
+            commandText = string.Format("su; mount -o remount {0} {1}", Enum.GetName(typeof(RemountType), rt).ToLower(), path);
+            return Exec(commandText, true);
         }
 
         #endregion
@@ -299,8 +299,8 @@ namespace DORDETEC.Cmd
             bool output = false;
             script = script.Replace("'", "\"");
             //单行 命令
-            string ss = isAppend ? ">>" : ">";
-            string commandText = string.Format("echo '{0}' {1} {2}", script, ss, filepath);
+            string redirect = isAppend ? ">>" : ">";
+            string commandText = string.Format("echo '{0}' {1} {2}", script, redirect, filepath);
             string str = Exec(commandText, true).Trim();
             output = str == "";
             return output;
@@ -455,12 +455,12 @@ namespace DORDETEC.Cmd
             string command = useroot ? "su -c id" : "id";
             string ret = Exec(command);
 
-            Match match12 = Regex.Match(ret, @"uid=(?<userid>\d+)", RegexOptions.IgnoreCase);
+            Match match = Regex.Match(ret, @"uid=(?<userid>\d+)", RegexOptions.IgnoreCase);
             int userid = -1;
-            if (match12.Success)
+            if (match.Success)
             {
 
-                userid = Tools.ToInt(match12.Groups["userid"].Value);
+                userid = Tools.ToInt(match.Groups["userid"].Value);
             }
             return userid;
         }
@@ -542,9 +542,9 @@ namespace DORDETEC.Cmd
         #region 获取目录列表
         public string Ls(string path)
         {
-            string preGetFileSize = "ls \"{0}\"";
-            string preclist = string.Format(preGetFileSize, path);
-            string output = Exec(preclist);
+            string preCommand = "ls \"{0}\"";
+            string command = string.Format(preCommand, path);
+            string output = Exec(command);
             return output;
         }
 
