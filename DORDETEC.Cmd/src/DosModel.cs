@@ -96,8 +96,7 @@ namespace DORDETEC.Cmd
                 return string.Empty;
             }
             string commandstring = string.Format("cat \"{0}\" ", path);
-            string s = Exec(commandstring, true);
-            return s;
+            return Exec(commandstring, true);
         }
 
         /// <summary>
@@ -126,7 +125,7 @@ namespace DORDETEC.Cmd
         public bool Pull(string from, string to)
         {
             string command = string.Format("pull \"{0}\" \"{1}\"", from, to);
-            string str = Exec(command);
+            Exec(command);
             // adb answers a failed pull with a non-zero exit code; its message may go to stderr.
             return commandConsole.ExitCode == 0;
 
@@ -245,8 +244,7 @@ namespace DORDETEC.Cmd
         /// <returns></returns> 
         public DfInfo Df(string path)
         {
-            DfInfo result = Df(path, "");
-            return result;
+            return Df(path, "");
         }
 
         /// <summary>
@@ -355,9 +353,7 @@ namespace DORDETEC.Cmd
             string str = Exec(command).Trim();
             // Empty output counts as success, because start-server prints nothing when the daemon
             // is already running.
-            bool bol = str == "" || str.ToLower().Contains("daemon started successfully");
-
-            return bol;
+            return str == "" || str.ToLower().Contains("daemon started successfully");
         }
         /// <summary>
         /// 停止服务端
@@ -366,7 +362,7 @@ namespace DORDETEC.Cmd
         public bool Stop()
         {
             string command = "kill-server";
-            string str = Exec(command);
+            Exec(command);
             return true;
         }
         /// <summary>

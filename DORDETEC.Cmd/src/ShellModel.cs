@@ -116,8 +116,7 @@ namespace DORDETEC.Cmd
             if (string.IsNullOrEmpty(path)) return string.Empty;
 
             string command = string.Format("cat \"{0}\" ", path);
-            string ret = Exec(command, false);
-            return ret;
+            return Exec(command, false);
         }
 
         public bool Cat(string from, string to)
@@ -480,8 +479,7 @@ namespace DORDETEC.Cmd
         public string GetAppListByPackAge(string package)
         {
             string commandText = "pm list packages {0}";
-            var output = Exec(string.Format(commandText, package)).Trim();
-            return output;
+            return Exec(string.Format(commandText, package)).Trim();
         }
 
         public bool IsInstallApk(string package)
@@ -544,8 +542,7 @@ namespace DORDETEC.Cmd
         {
             string preCommand = "ls \"{0}\"";
             string command = string.Format(preCommand, path);
-            string output = Exec(command);
-            return output;
+            return Exec(command);
         }
 
         #endregion
@@ -563,7 +560,7 @@ namespace DORDETEC.Cmd
             string preCommand = "cp \"{0}\" \"{1}\"";
             string command = string.Format(preCommand, from, to);
 
-            var ret = Exec(command, true);
+            Exec(command, true);
         }
 
         #endregion

@@ -263,18 +263,15 @@ namespace DORDETEC.Util
             // Returns kilobytes, rounded down, and 1 for 1 to 1024 bytes: 1024 gives 1, 2048 gives
             // 2. The division is done on the long, so sizes beyond 2 GB are kept; an empty file
             // or a missing path returns 0.
-            int size = 0;
             if (Directory.Exists(filename))
             {
                 long len = GetDirectoryLength(filename);
-                size = ToInt(len > 1024 ? len / 1024 : Math.Min(len, 1));
-                return size;
+                return ToInt(len > 1024 ? len / 1024 : Math.Min(len, 1));
             }
             else if (File.Exists(filename))
             {
                 long len = new FileInfo(filename).Length;
-                size = ToInt(len > 1024 ? len / 1024 : Math.Min(len, 1));
-                return size;
+                return ToInt(len > 1024 ? len / 1024 : Math.Min(len, 1));
             }
             return 0;
         }
@@ -295,8 +292,7 @@ namespace DORDETEC.Util
             }
             else if (File.Exists(filename))
             {
-                int size = ToInt(new FileInfo(filename).Length);
-                return size;
+                return ToInt(new FileInfo(filename).Length);
             }
             return 0;
         }
@@ -376,7 +372,6 @@ namespace DORDETEC.Util
             // text gives 0.
             if (string.IsNullOrEmpty(str)) return 0;
             str = str.Trim().ToUpper().Trim(new char[] { '\n', '\t' }).Replace("B", "");
-            int size = 0;
             double dSize = 0;
             if (str.Contains("K"))
             {
@@ -395,8 +390,7 @@ namespace DORDETEC.Util
                 dSize = Tools.ToDouble(str);
             }
 
-            size = ToInt(dSize);
-            return size;
+            return ToInt(dSize);
         }
 
         /// <summary>
